@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+namespace FeatureGenerics.DataHandler
+{
+    /// <summary>
+    /// The saved values of one feature, a table an item
+    /// </summary>
+    public class FeatureData
+    {
+        public FeatureData(string featureId, int? featureIdExtension, int featureVersion)
+        {
+            FeatureId = featureId;
+            FeatureIdExtension = featureIdExtension;
+            FeatureVersion = featureVersion;
+        }
+
+        public string FeatureId { get; }
+
+        public int? FeatureIdExtension { get; }
+
+        public int FeatureVersion { get; }
+
+        public Dictionary<string, FeatureItemData> ItemData { get; } = new Dictionary<string, FeatureItemData>();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Utility.Types
+{
+    public enum ReadWriteStatus
+    {
+        Reading,
+        Writing
+    }
+}
