@@ -44,7 +44,7 @@ namespace FeatureAocMultiChannel
 
         protected override void ReadValuesData(NetworkNode node)
         {
-            byte numberOfBytes =NUMBER_MAX_CHANNELS* 2;
+            byte numberOfBytes = 1 + NUMBER_MAX_CHANNELS * 2;
 
             ReadMemoryBank(FEATURE_MB, CHANNELS_ADDR_START, numberOfBytes, HandleValuesData, node);
         }
