@@ -26,7 +26,12 @@ public class HandlerTests
         var model = (AocMultiChannelViewModel)feature.Model;
         model.FeatureEnabled = true;
         model.NumberOfActiveChannels.Value = 3;
-        new[] { 500, 600, 700, 150, 150, 1000 }.Select((x, i) => model.Currents.Parameters[i].Channel.Value = x).ToList();
+        var currents = new[] { 500, 600, 700, 150, 150, 1000 };
+        for (var index = 0; index < currents.Length; index++)
+        {
+            model.Currents.Parameters[index].Channel.Value = currents[index];
+        }
+
         model.Validate();
         return model;
     }
