@@ -85,7 +85,7 @@ public class HandlerTests
         Assert.False(loaded.FeatureEnabled);
         Assert.Equal(2, loaded.NumberOfActiveChannels.Value);
         Assert.Equal(new[] { 1900, 150, 150, 150, 150, 150 }, Currents(loaded));
-        Assert.Equal(Strings.ResourceTextSecondary, loaded.Currents.StatusMessage);
+        Assert.Equal(Strings.SumOfCurrentsAboveMaximum, loaded.Currents.StatusMessage);
         Assert.Equal(3, ((AocMultiChannelViewModel)feature.Model).NumberOfActiveChannels.Value);
     }
 

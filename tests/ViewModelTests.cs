@@ -49,9 +49,9 @@ public class ViewModelTests
     }
 
     [Theory]
-    [InlineData(7, 150, 150, Strings.ResourceTextPrimary, false)]
-    [InlineData(3, 900, 150, Strings.ResourceTextSecondary, true)]
-    [InlineData(2, 150, 1000, Strings.ResourceTextTertiary, true)]
+    [InlineData(7, 150, 150, Strings.NumberOfActiveChannelsOutOfRange, false)]
+    [InlineData(3, 900, 150, Strings.SumOfCurrentsAboveMaximum, true)]
+    [InlineData(2, 150, 1000, Strings.SumOfCurrentsBelowMinimum, true)]
     public void ValidateChecksTheActiveChannelsAndTheirSum(int activeChannels, int current, int sumMin, string message,
         bool onEveryChannel)
     {

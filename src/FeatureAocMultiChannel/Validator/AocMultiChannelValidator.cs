@@ -17,7 +17,7 @@ internal static class AocMultiChannelValidator
         if (modelData.NumberOfActiveChannels.Value < 1 || modelData.NumberOfActiveChannels.Value > modelData.MaxNumberOfChannels ||
             modelData.NumberOfActiveChannels.Value > modelData.Currents.Parameters.Count)
         {
-            modelData.Currents.StatusMessage = Strings.ResourceTextPrimary;
+            modelData.Currents.StatusMessage = Strings.NumberOfActiveChannelsOutOfRange;
             modelData.Currents.Status = ParameterStatus.Invalid;
         }
 
@@ -77,13 +77,13 @@ internal static class AocMultiChannelValidator
         if (sum > viewModel.SumMaxValue)
         {
             incorrect = true;
-            message = Strings.ResourceTextSecondary;
+            message = Strings.SumOfCurrentsAboveMaximum;
         }
 
         if (sum < viewModel.SumMinValue)
         {
             incorrect = true;
-            message = Strings.ResourceTextTertiary;
+            message = Strings.SumOfCurrentsBelowMinimum;
         }
 
         if (incorrect)

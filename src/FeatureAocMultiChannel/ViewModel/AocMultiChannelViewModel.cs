@@ -184,7 +184,7 @@ namespace FeatureAocMultiChannel
     public class AocChannel : Parameter
     {
         private readonly System.Collections.Generic.Dictionary<string, Parameter> _parameters = new System.Collections.Generic.Dictionary<string, Parameter>();
-        private readonly Parameter<int> _channel = new Parameter<int>(AocMultiChannelParameters.AocChannel, Strings.ResourceTextQuaternary){Unit = FeatureGenerics.FeatureGenericStrings.ViewModel_MilliAmpere};
+        private readonly Parameter<int> _channel = new Parameter<int>(AocMultiChannelParameters.AocChannel, Strings.ChannelCurrent){Unit = FeatureGenerics.FeatureGenericStrings.ViewModel_MilliAmpere};
 
         public AocChannel(int minValue, int maxValue, int value) : base(AocMultiChannelParameters.AocChannel, "")
         {
