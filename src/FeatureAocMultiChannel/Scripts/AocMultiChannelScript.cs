@@ -32,7 +32,7 @@ namespace FeatureAocMultiChannel
         #endregion
 
         protected AocMultiChannelScript(ICommunicationManager commManager)
-            : base(commManager, (CancellationToken)null)
+            : base(commManager, null)
         {
             var enabled = new DataTable(FeatureSet.AocMultiChannel.Enabled);
             enabled.Columns.Add(FeatureSet.AocMultiChannel.Enabled, typeof(bool));

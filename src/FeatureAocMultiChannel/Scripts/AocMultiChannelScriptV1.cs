@@ -32,8 +32,7 @@ namespace FeatureAocMultiChannel
 
         protected override void WriteEnabledData(bool enabled, NetworkNode node)
         {
-            byte mask = (byte)(enabled ? 0x01 : 0x00);
-            byte[] enabledMask = {mask};
+            byte[] enabledMask = { (byte)(enabled ? 0x01 : 0x00) };
 
             UnlockMemoryBank(FEATURE_MB, node);
 

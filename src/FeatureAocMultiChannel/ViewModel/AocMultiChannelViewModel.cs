@@ -256,7 +256,7 @@ namespace FeatureAocMultiChannel
                 return false;
             }
 
-            return Channel.Equals(((AocChannel) other).Channel);
+            return Channel.Equals(otherParam.Channel);
         }
 
         private void ParameterChanged(object sender, ParameterChangedEventArgs parameterChangedEventArgs)
